@@ -1,0 +1,88 @@
+using System;
+using Quaterex.ProjectM.Config;
+using Quaterex.ProjectM.Controller;
+using Quaterex.ProjectM.Core;
+using Quaterex.ProjectM.LogicData;
+using Quaterex.ProjectM.LogicManage;
+using UnityEngine;
+
+namespace Quaterex.ProjectM.Tasks
+{
+    /// <summary>
+    /// Shows the player's current guide step on top of a screen; clicking it ends the step.
+    /// </summary>
+    public class UserGuideUITask : UITaskBase
+    {
+        private ConfUserGuideData _guide;
+        private Action _unblockInput;
+        private UILabel _label;
+
+        public UserGuideUITask()
+            : base(typeof(UserGuideUITask).Name)
+        {
+        }
+
+        public static string GetLocationByUITaskName(string taskName)
+        {
+            return taskName.EndsWith("UITask") ? taskName.Substring(0, taskName.Length - "UITask".Length) : taskName;
+        }
+
+        /// <summary>
+        /// The player's current guide step when it is at that location, else null.
+        /// </summary>
+        public static ConfUserGuideData QueryUserGuide(string location)
+        {
+            return UserGuideManager.QueryCurrentStep(GameClient.instance.playerContext, location);
+        }
+
+        public static void LaunchUserGuide(ConfUserGuideData guide, Action onLaunch, Action blockInput, Action unblockInput)
+        {
+            if (onLaunch != null)
+                onLaunch();
+            if (blockInput != null)
+                blockInput();
+            UITaskManager.Instance.StartUITask<UserGuideUITask>(typeof(UserGuideUITask).Name, (UserGuideUITask task) =>
+            {
+                task._guide = guide;
+                task._unblockInput = unblockInput;
+            });
+        }
+
+        protected override void StartLoadLayerRes(ScreenLayerDelegate OnLayerLoadFinished)
+        {
+            _uiLayer = SceneManager.instance.FindOrCreateLayer("UserGuideUI", ScreenLayerType.UI, ResourcePathHelper.GetResPath("UserGuideUI"));
+            _uiLayer.events += OnLayerLoadFinished;
+        }
+
+        protected override void OnLoadResComplete()
+        {
+            if (_label == null)
+            {
+                _label = _uiLayer.GetComponentsInChildren<UILabel>(true)[0];
+                UIEventListener.Get(_label.gameObject).onClick = OnGuideClick;
+            }
+            UpdateDynamicDataToView();
+            UnblockUIInput();
+        }
+
+        protected override void UpdateDynamicDataToViewImpl(string param = "")
+        {
+            if (_label == null)
+                return;
+            _label.text = _guide.Text;
+            SceneManager.instance.PushStack(_uiLayer);
+        }
+
+        private void OnGuideClick(GameObject go)
+        {
+            if (_blockUIInput || state != TaskState.Running)
+                return;
+            UserGuideManager.FinishStep(GameClient.instance.playerContext, _guide);
+            Pause();
+            Action unblock = _unblockInput;
+            _unblockInput = null;
+            if (unblock != null)
+                unblock();
+        }
+    }
+}

@@ -435,6 +435,8 @@ public class GameActivityUIController : UIControllerBase
             LogicDataHelper.ConfigDataLoader.GetStringTableInfo("GameActivityUI_BiaoJuProfit", "").Value;
         TreasureHuntTabItem.TabText =
             LogicDataHelper.ConfigDataLoader.GetStringTableInfo("GameActivityUI_TreasureHunt", "").Value;
+        FightPowerGiftTabItem.TabText =
+            LogicDataHelper.ConfigDataLoader.GetStringTableInfo("GameActivityUI_FightPowerGift", "").Value;
 
 
         // ------ Messhall begin ------

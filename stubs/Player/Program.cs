@@ -92,7 +92,7 @@ namespace TextPlayer
         }
 
         /// <summary>
-        /// Every active object that has a label, a sprite or a click listener, one a line.
+        /// Every active object (a name shared by siblings gets its place among them, as in "Item(Clone)[2]") that has a label, a sprite or a click listener, one a line.
         /// </summary>
         public string Show()
         {
@@ -172,10 +172,17 @@ namespace TextPlayer
             if (!go.activeSelf)
                 return;
             list.Add(new KeyValuePair<string, GameObject>(path, go));
+            Dictionary<string, int> seen = new Dictionary<string, int>();
             for (int i = 0; i < go.transform.childCount; i++)
             {
                 GameObject child = go.transform.GetChild(i).gameObject;
-                Collect(child, path + "/" + child.name, list);
+                int same = 0;
+                for (int j = 0; j < go.transform.childCount; j++)
+                    if (go.transform.GetChild(j).name == child.name) same++;
+                int nth;
+                seen.TryGetValue(child.name, out nth);
+                seen[child.name] = ++nth;
+                Collect(child, path + "/" + child.name + (same > 1 ? "[" + nth + "]" : string.Empty), list);
             }
         }
     }

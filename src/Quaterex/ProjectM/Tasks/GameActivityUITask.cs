@@ -9,6 +9,7 @@ using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.ClientLogicData;
+using Quaterex.ProjectM.Controller;
 
 namespace Quaterex.ProjectM.Tasks
 {
@@ -1010,6 +1011,7 @@ namespace Quaterex.ProjectM.Tasks
 						}
 						LoadAssetsTask loadTask = new LoadAssetsTask(null, spriteAtlasSet, loadedAssets);
 						loadTask.onStop += OnGetTenFinished;
+						loadTask.Start();
 					}
 					else
 					{
@@ -1025,6 +1027,7 @@ namespace Quaterex.ProjectM.Tasks
 						spriteAtlasSet.Add(getOneCutInSpriteInfo.atlasPath);
 						LoadAssetsTask loadTask = new LoadAssetsTask(null, spriteAtlasSet, loadedAssets);
 						loadTask.onStop += OnGetOneFinished;
+						loadTask.Start();
 					}
 					// This blocks input again after the unblock at the top of this callback. It
 					// stays blocked until OnGetOneFinished or OnGetTenFinished runs, so the player

@@ -30,6 +30,7 @@ namespace Quaterex.ProjectM.Tasks
                 if (controllers.Length == 0)
                     throw new Exception("MainSceneUIController can not find");
                 _mainSceneCtrl = controllers[0];
+                _mainSceneCtrl.EventOnActivityButtonClick += OnActivityButtonClick;
             }
             SceneManager.instance.PushStack(_uiLayer);
             UpdateDynamicDataToView();
@@ -40,6 +41,15 @@ namespace Quaterex.ProjectM.Tasks
         {
             PlayerContext ctx = GameClient.instance.playerContext;
             _mainSceneCtrl.SetPlayerInfo(ctx.goldMoney, ctx.bjLevel);
+        }
+
+        private void OnActivityButtonClick()
+        {
+            if (_blockUIInput || state != TaskState.Running)
+                return;
+            PMCommonUtility.PlaySoundWithID("CommonButton");
+            Pause();
+            UITaskManager.Instance.StartUITask<GameActivityUITask>(typeof(GameActivityUITask).Name);
         }
 
         private MainSceneUIController _mainSceneCtrl

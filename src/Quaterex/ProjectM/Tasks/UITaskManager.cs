@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
+using Quaterex.ProjectM.LogicData;
+using Quaterex.ProjectM.Protocol;
 
 namespace Quaterex.ProjectM.Tasks
 {
@@ -52,6 +55,36 @@ namespace Quaterex.ProjectM.Tasks
             UITaskBase task;
             if (_tasks.TryGetValue(name, out task))
                 task.Pause();
+        }
+
+        /// <summary>
+        /// Opens the detail screen for the item's type; onClose runs when that screen closes.
+        /// </summary>
+        public static void ShowProDropItem(ProDropItemInfo item, Action onClose)
+        {
+            ConfigDataLoader conf = LogicDataHelper.ConfigDataLoader;
+            switch ((ItemType)item.Type)
+            {
+                case ItemType.Equip:
+                case ItemType.EquipFragment:
+                    Instance.StartUITask<EquipKongfuDetailUITask>(typeof(EquipKongfuDetailUITask).Name, (EquipKongfuDetailUITask task) => task.SetupForStart(conf.GetEquipInfo(item.Id), string.Empty, onClose));
+                    break;
+                case ItemType.Kongfu:
+                case ItemType.KongfuFragment:
+                    Instance.StartUITask<EquipKongfuDetailUITask>(typeof(EquipKongfuDetailUITask).Name, (EquipKongfuDetailUITask task) => task.SetupForStart(conf.GetKongfuInfo(item.Id), string.Empty, onClose));
+                    break;
+                case ItemType.Item:
+                    Instance.StartUITask<ItemInfoUITask>(typeof(ItemInfoUITask).Name, (ItemInfoUITask task) => task.SetupForStart(conf.GetItemInfo(item.Id), onClose));
+                    break;
+                case ItemType.Card:
+                case ItemType.CardFragment:
+                    Instance.StartUITask<CardInfoUITask>(typeof(CardInfoUITask).Name, (CardInfoUITask task) => task.SetupOnStart(conf.GetCardInfo(item.Id), string.Empty, onClose, null));
+                    break;
+                default:
+                    if (onClose != null)
+                        onClose();
+                    break;
+            }
         }
 
         public UITaskBase FindUITask(string name)

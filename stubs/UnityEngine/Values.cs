@@ -75,6 +75,7 @@ namespace UnityEngine
             if (this == white) return "white";
             if (this == red) return "red";
             if (this == green) return "green";
+            if (this == gray) return "gray";
             return string.Format("RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
         }
     }

@@ -122,6 +122,70 @@ namespace Quaterex.ProjectM.Config
         public string CharacterName { get; set; }
         public int CardPictureId { get; set; }
         public string Quality { get; set; }
+        public string Description { get; set; }
+        public string Profession { get; set; }
+        public int SubStar { get; set; }
+        public int ActiveSkillId { get; set; }
+        public string IllustrationName { get; set; }
+        public int MaxLevel { get; set; }
+    }
+
+    public class ConfSkillInfo
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string IconPath { get; set; }
+        public int Cost { get; set; }
+    }
+
+    public class ConfCardPassiveSkill
+    {
+        public int CardId { get; set; }
+        public int SkillId { get; set; }
+        public int UnlockEvolution { get; set; }
+    }
+
+    public class ConfCardLevel
+    {
+        public int Level { get; set; }
+        public int Atk { get; set; }
+        public int Hp { get; set; }
+        public int Enhance { get; set; }
+        public int NeedExp { get; set; }
+    }
+
+    public class ConfCardEvolution
+    {
+        public int Evolution { get; set; }
+        public int NeedLevel { get; set; }
+        public int NeedFlyLevel { get; set; }
+        public int NeedMoney { get; set; }
+        public List<ConfBoxItem> NeedItems { get; set; }
+    }
+
+    public class ConfCardLinkInfo
+    {
+        public int CardId { get; set; }
+        public string Name { get; set; }
+        public string Desc { get; set; }
+        public int LinkCardId { get; set; }
+    }
+
+    public class CardInfoEquipLink
+    {
+        public int CardId { get; set; }
+        public string LinkName { get; set; }
+        public string LinkDes { get; set; }
+        public int EquipId { get; set; }
+    }
+
+    public class CardInfoKongfuLink
+    {
+        public int CardId { get; set; }
+        public string LinkName { get; set; }
+        public string LinkDes { get; set; }
+        public int KongfuId { get; set; }
     }
 
     public class ConfCardPictureInfo

@@ -27,6 +27,13 @@ namespace Quaterex.ProjectM.Config
         private List<ConfPlayerLevelProfit> _levelProfits;
         private List<ConfPlayerFightPowerGift> _fightPowerGifts;
         private Dictionary<int, ConfStaticBox> _staticBoxes;
+        private Dictionary<int, ConfSkillInfo> _skills;
+        private List<ConfCardPassiveSkill> _cardPassiveSkills;
+        private Dictionary<int, ConfCardLevel> _cardLevels;
+        private Dictionary<int, ConfCardEvolution> _cardEvolutions;
+        private List<ConfCardLinkInfo> _cardLinks;
+        private List<CardInfoEquipLink> _equipLinks;
+        private List<CardInfoKongfuLink> _kongfuLinks;
 
         public void LoadAll()
         {
@@ -46,6 +53,13 @@ namespace Quaterex.ProjectM.Config
             _levelProfits = ReadTable<ConfPlayerLevelProfit>("PlayerLevelProfit");
             _fightPowerGifts = ReadTable<ConfPlayerFightPowerGift>("PlayerFightPowerGift");
             _staticBoxes = ToMap(ReadTable<ConfStaticBox>("StaticBox"), delegate (ConfStaticBox c) { return c.Id; });
+            _skills = ToMap(ReadTable<ConfSkillInfo>("Skill"), delegate (ConfSkillInfo c) { return c.Id; });
+            _cardPassiveSkills = ReadTable<ConfCardPassiveSkill>("CardPassiveSkill");
+            _cardLevels = ToMap(ReadTable<ConfCardLevel>("CardLevel"), delegate (ConfCardLevel c) { return c.Level; });
+            _cardEvolutions = ToMap(ReadTable<ConfCardEvolution>("CardEvolution"), delegate (ConfCardEvolution c) { return c.Evolution; });
+            _cardLinks = ReadTable<ConfCardLinkInfo>("CardLink");
+            _equipLinks = ReadTable<CardInfoEquipLink>("CardEquipLink");
+            _kongfuLinks = ReadTable<CardInfoKongfuLink>("CardKongfuLink");
         }
 
         public ConfStringTableInfo GetStringTableInfo(string key, string defaultValue = "")
@@ -71,6 +85,13 @@ namespace Quaterex.ProjectM.Config
         public List<ConfPlayerLevelProfit> GetPlayerLevelProfitList() { return _levelProfits; }
         public List<ConfPlayerFightPowerGift> GetPlayerFightPowerGiftList() { return _fightPowerGifts; }
         public ConfStaticBox GetStaticBox(int id) { return Get(_staticBoxes, id); }
+        public ConfSkillInfo GetSkillInfo(int id) { return Get(_skills, id); }
+        public List<ConfCardPassiveSkill> GetCardPassiveSkills(int cardId) { return _cardPassiveSkills.FindAll(c => c.CardId == cardId); }
+        public ConfCardLevel GetCardLevel(int level) { return Get(_cardLevels, level); }
+        public ConfCardEvolution GetCardEvolution(int evolution) { return Get(_cardEvolutions, evolution); }
+        public List<ConfCardLinkInfo> GetCardLinks(int cardId) { return _cardLinks.FindAll(c => c.CardId == cardId); }
+        public List<CardInfoEquipLink> GetCardEquipLinks(int cardId) { return _equipLinks.FindAll(c => c.CardId == cardId); }
+        public List<CardInfoKongfuLink> GetCardKongfuLinks(int cardId) { return _kongfuLinks.FindAll(c => c.CardId == cardId); }
 
         private static T Get<TKey, T>(Dictionary<TKey, T> map, TKey key) where T : class
         {

@@ -321,6 +321,11 @@ namespace Quaterex.ProjectM.LogicData
             return card == null ? null : new ClientCardInfo(card.InstanceId, card.CardId);
         }
 
+        public bool HasCard(int cardId)
+        {
+            return _player.Cards.Exists(c => c.CardId == cardId);
+        }
+
         public List<PlayerLevelProfitInfo> BiaoJuProfitInfoList
         {
             get

@@ -31,6 +31,7 @@ namespace Quaterex.ProjectM.Tasks
                     throw new Exception("MainSceneUIController can not find");
                 _mainSceneCtrl = controllers[0];
                 _mainSceneCtrl.EventOnActivityButtonClick += OnActivityButtonClick;
+                _mainSceneCtrl.EventOnPVEEventButtonClick += OnPVEEventButtonClick;
             }
             SceneManager.instance.PushStack(_uiLayer);
             UpdateDynamicDataToView();
@@ -50,6 +51,29 @@ namespace Quaterex.ProjectM.Tasks
             PMCommonUtility.PlaySoundWithID("CommonButton");
             Pause();
             UITaskManager.Instance.StartUITask<GameActivityUITask>(typeof(GameActivityUITask).Name);
+        }
+
+        private void OnPVEEventButtonClick()
+        {
+            if (_blockUIInput || state != TaskState.Running)
+                return;
+            PMCommonUtility.PlaySoundWithID("CommonButton");
+            BlockUIInput();
+            JuxianzhuangActiveInfoReqNetTask netTask = new JuxianzhuangActiveInfoReqNetTask();
+            netTask.onStop += (Task task) =>
+            {
+                UnblockUIInput();
+                if (netTask.isSuccess)
+                {
+                    Pause();
+                    UITaskManager.Instance.StartUITask<PVEEventUITask>(typeof(PVEEventUITask).Name, (PVEEventUITask pveTask) => pveTask.SetupForStart(netTask.Msg));
+                }
+                else
+                {
+                    TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo(netTask.isRelogin ? "NetTaskFailRelogin" : "NetTaskFail").Value);
+                }
+            };
+            netTask.Start();
         }
 
         private MainSceneUIController _mainSceneCtrl

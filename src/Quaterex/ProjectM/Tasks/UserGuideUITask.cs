@@ -14,6 +14,7 @@ namespace Quaterex.ProjectM.Tasks
     public class UserGuideUITask : UITaskBase
     {
         private ConfUserGuideData _guide;
+        private Action _blockInput;
         private Action _unblockInput;
         private UILabel _label;
 
@@ -35,15 +36,18 @@ namespace Quaterex.ProjectM.Tasks
             return UserGuideManager.QueryCurrentStep(GameClient.instance.playerContext, location);
         }
 
+        /// <summary>
+        /// Runs onLaunch now; blockInput runs when the guide shows, on a later frame than the screen's own
+        /// load, and unblockInput when the guide is clicked.
+        /// </summary>
         public static void LaunchUserGuide(ConfUserGuideData guide, Action onLaunch, Action blockInput, Action unblockInput)
         {
             if (onLaunch != null)
                 onLaunch();
-            if (blockInput != null)
-                blockInput();
             UITaskManager.Instance.StartUITask<UserGuideUITask>(typeof(UserGuideUITask).Name, (UserGuideUITask task) =>
             {
                 task._guide = guide;
+                task._blockInput = blockInput;
                 task._unblockInput = unblockInput;
             });
         }
@@ -71,6 +75,10 @@ namespace Quaterex.ProjectM.Tasks
                 return;
             _label.text = _guide.Text;
             SceneManager.instance.PushStack(_uiLayer);
+            Action block = _blockInput;
+            _blockInput = null;
+            if (block != null)
+                block();
         }
 
         private void OnGuideClick(GameObject go)

@@ -19,7 +19,7 @@ namespace ProjectM.Tests
         [Fact]
         public void TheTabShowsDatesLoopingCardsPaddedRanksMyRankAndScoreBoxes()
         {
-            Game game = OpenGacha(s => s.Player.TimeLimitedGacha.PlayerScore = 100);
+            Game game = OpenGacha(s => { s.Player.TimeLimitedGacha.PlayerScore = 100; s.Player.TimeLimitedGacha.ScoreRewardList[0].IsTaken = true; });
             Assert.Equal("2026-12-10 00:00:00", game.Label("StartTimeLabel"));
             Assert.Equal("83:29:5", game.Label("TLGTimeCountDownLabel").Substring(0, 7));
             Assert.Equal("令狐冲", game.Label("card4/CardNameLabel"));
@@ -27,6 +27,7 @@ namespace ProjectM.Tests
             Assert.Equal(6, game.Player.Find("RankLabel").Count);
             Assert.Equal(0f, game.Find("ScoreRankItemSource(Clone)[6]").GetComponent<UIWidget>().alpha);
             Assert.Equal("未上榜", game.Label("RankNumLabel"));
+            Assert.Equal("box_opened", game.Find("ItemBox1").GetComponent<UISprite>().spriteName);
             Assert.Equal("box_ready", game.Find("ItemBox2").GetComponent<UISprite>().spriteName);
             Assert.Equal("box_locked", game.Find("ItemBox3").GetComponent<UISprite>().spriteName);
             Assert.Equal(100f / 300f, game.Find("ScoreProgressBar").GetComponent<UIProgressBar>().value, 3);

@@ -411,44 +411,25 @@ namespace Quaterex.ProjectM.LogicData
         #region item details
 
         /// <summary>
-        /// The icon path and quality of the config row of that type and id; gold has its own icon.
+        /// The icon path and quality of the config row of that type and id; gold and money have their own icons.
         /// </summary>
         public static void GetDetailFromItemIdAndType(ItemType type, int id, out string iconPath, out string quality, ref bool isAutoAdaptForPixel8888)
         {
             iconPath = null;
             quality = null;
-            ConfigDataLoader conf = LogicDataHelper.ConfigDataLoader;
-            ConfGoods goods = null;
-            switch (type)
+            if (type == ItemType.GoldMoney || type == ItemType.Money)
             {
-                case ItemType.GoldMoney:
-                    iconPath = "CommonAtlas/icon_gold";
-                    return;
-                case ItemType.Money:
-                    iconPath = "CommonAtlas/icon_money";
-                    return;
-                case ItemType.Equip:
-                case ItemType.EquipFragment:
-                    goods = conf.GetEquipInfo(id);
-                    break;
-                case ItemType.Kongfu:
-                case ItemType.KongfuFragment:
-                    goods = conf.GetKongfuInfo(id);
-                    break;
-                case ItemType.Item:
-                    goods = conf.GetItemInfo(id);
-                    break;
-                case ItemType.Card:
-                case ItemType.CardFragment:
-                    ConfCardInfo card = conf.GetCardInfo(id);
-                    if (card != null)
-                    {
-                        iconPath = conf.GetCardPictureInfo(card.CardPictureId).NormalPicRes;
-                        quality = card.Quality;
-                    }
-                    return;
+                iconPath = type == ItemType.GoldMoney ? "CommonAtlas/icon_gold" : "CommonAtlas/icon_money";
+                return;
             }
-            if (goods != null)
+            ConfCardInfo card;
+            ConfGoods goods = FindGoods(type, id, out card);
+            if (card != null)
+            {
+                iconPath = LogicDataHelper.ConfigDataLoader.GetCardPictureInfo(card.CardPictureId).NormalPicRes;
+                quality = card.Quality;
+            }
+            else if (goods != null)
             {
                 iconPath = goods.IconPath;
                 quality = goods.Quality;
@@ -462,31 +443,39 @@ namespace Quaterex.ProjectM.LogicData
 
         public static string GetItemName(ItemType type, int id)
         {
+            if (type == ItemType.GoldMoney || type == ItemType.Money)
+                return LogicDataHelper.ConfigDataLoader.GetStringTableInfo(type == ItemType.GoldMoney ? "GoldMoney" : "Money").Value;
+            ConfCardInfo card;
+            ConfGoods goods = FindGoods(type, id, out card);
+            if (card != null)
+                return card.CharacterName;
+            return goods == null ? string.Empty : goods.Name;
+        }
+
+        /// <summary>
+        /// The equip, kongfu or item row of that type and id; for a card or its fragment, the card row instead.
+        /// </summary>
+        private static ConfGoods FindGoods(ItemType type, int id, out ConfCardInfo card)
+        {
             ConfigDataLoader conf = LogicDataHelper.ConfigDataLoader;
-            ConfGoods goods = null;
+            card = null;
             switch (type)
             {
-                case ItemType.GoldMoney:
-                    return conf.GetStringTableInfo("GoldMoney").Value;
-                case ItemType.Money:
-                    return conf.GetStringTableInfo("Money").Value;
                 case ItemType.Equip:
                 case ItemType.EquipFragment:
-                    goods = conf.GetEquipInfo(id);
-                    break;
+                    return conf.GetEquipInfo(id);
                 case ItemType.Kongfu:
                 case ItemType.KongfuFragment:
-                    goods = conf.GetKongfuInfo(id);
-                    break;
+                    return conf.GetKongfuInfo(id);
                 case ItemType.Item:
-                    goods = conf.GetItemInfo(id);
-                    break;
+                    return conf.GetItemInfo(id);
                 case ItemType.Card:
                 case ItemType.CardFragment:
-                    ConfCardInfo card = conf.GetCardInfo(id);
-                    return card == null ? string.Empty : card.CharacterName;
+                    card = conf.GetCardInfo(id);
+                    return null;
+                default:
+                    return null;
             }
-            return goods == null ? string.Empty : goods.Name;
         }
 
         #endregion

@@ -274,13 +274,6 @@ namespace UnityEngine
             t._parent = parent;
             parent.children.Add(t);
         }
-
-        /// <summary>Marks a loaded hierarchy as a prefab asset, outside the scene.</summary>
-        internal static void MarkAsset(GameObject go)
-        {
-            roots.Remove(go);
-            foreach (GameObject g in Subtree(go)) g.isAsset = true;
-        }
     }
 
     public static class Time

@@ -73,7 +73,6 @@ public class iTween : MonoBehaviour
             GameObject target = args.ContainsKey("oncompletetarget") ? (GameObject)args["oncompletetarget"] : gameObject;
             target.SendMessage((string)args["oncomplete"], args["oncompleteparams"]);
         }
-        args = new Hashtable();
     }
 
     private static float Mathf01(float v)

@@ -49,7 +49,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in live)
             {
-                if (mb.started && mb.enabled && mb.go.IsLive && mb.go.GetComponent(mb.GetType()) != null)
+                if (mb.started && mb.enabled && mb.go.IsLive && !mb.destroyed)
                     Call(mb, "Update");
             }
             DestroyDue();

@@ -51,6 +51,9 @@ namespace Quaterex.ProjectM.LogicData
         private long _loginServerTime;
         private float _loginTime;
         private Dictionary<Type, Action<object>> _handlers = new Dictionary<Type, Action<object>>();
+        private List<PlayerLevelProfitInfo> _biaoJuProfitInfoList = new List<PlayerLevelProfitInfo>();
+        private List<FightPowerGiftInfo> _fightPowerGiftInfoList = new List<FightPowerGiftInfo>();
+        private TreasureHuntContext _treasureHuntContext = new TreasureHuntContext();
 
         public event Action<LoginAck> EventOnLoginAck;
         public event Action EventOnServerWillStopNtf;
@@ -122,6 +125,9 @@ namespace Quaterex.ProjectM.LogicData
             _player = ack.Player;
             _loginServerTime = ack.ServerTime;
             _loginTime = Time.time;
+            _biaoJuProfitInfoList = BuildBiaoJuProfitInfoList();
+            _fightPowerGiftInfoList = BuildFightPowerGiftInfoList();
+            _treasureHuntContext = BuildTreasureHuntContext();
             if (EventOnLoginAck != null) EventOnLoginAck(ack);
         }
 
@@ -165,6 +171,7 @@ namespace Quaterex.ProjectM.LogicData
             {
                 _player.LevelProfitTaken.Add(ack.Index);
                 _player.Gold += ack.GoldMoneyNum;
+                _biaoJuProfitInfoList = BuildBiaoJuProfitInfoList();
             }
             if (EventOnPlayerLevelProfitGetAck != null) EventOnPlayerLevelProfitGetAck(ack);
         }
@@ -175,6 +182,7 @@ namespace Quaterex.ProjectM.LogicData
             {
                 _player.FightPowerGiftTaken.Add(ack.Index);
                 AddDropItems(_player, ack.ItemGet);
+                _fightPowerGiftInfoList = BuildFightPowerGiftInfoList();
             }
             if (EventOnFightPowerGiftAck != null) EventOnFightPowerGiftAck(ack);
         }
@@ -205,6 +213,7 @@ namespace Quaterex.ProjectM.LogicData
         private void OnTreasureHuntDetailInfoAck(TreasureHuntDetailInfoAck ack)
         {
             _player.TreasureHunt = ack.TreasureHunt;
+            _treasureHuntContext = BuildTreasureHuntContext();
             if (EventOnTreasureHuntDetailInfoAck != null) EventOnTreasureHuntDetailInfoAck(ack);
         }
 
@@ -326,15 +335,17 @@ namespace Quaterex.ProjectM.LogicData
             return _player.Cards.Exists(c => c.CardId == cardId);
         }
 
-        public List<PlayerLevelProfitInfo> BiaoJuProfitInfoList
+        /// <summary>
+        /// Built from config and the player's taken rows at login and after each claim.
+        /// </summary>
+        public List<PlayerLevelProfitInfo> BiaoJuProfitInfoList { get { return _biaoJuProfitInfoList; } }
+
+        private List<PlayerLevelProfitInfo> BuildBiaoJuProfitInfoList()
         {
-            get
-            {
-                List<PlayerLevelProfitInfo> list = new List<PlayerLevelProfitInfo>();
-                foreach (ConfPlayerLevelProfit conf in LogicDataHelper.ConfigDataLoader.GetPlayerLevelProfitList())
-                    list.Add(new PlayerLevelProfitInfo { ProfitConfig = conf, State = _player.LevelProfitTaken.Contains(conf.Index) ? 1 : 0 });
-                return list;
-            }
+            List<PlayerLevelProfitInfo> list = new List<PlayerLevelProfitInfo>();
+            foreach (ConfPlayerLevelProfit conf in LogicDataHelper.ConfigDataLoader.GetPlayerLevelProfitList())
+                list.Add(new PlayerLevelProfitInfo { ProfitConfig = conf, State = _player.LevelProfitTaken.Contains(conf.Index) ? 1 : 0 });
+            return list;
         }
 
         public bool HasNewTag_BiaoJuProfit()
@@ -349,18 +360,20 @@ namespace Quaterex.ProjectM.LogicData
 
         public bool IsOpenFightPowerGift { get { return _player.FightPowerGiftOpen; } }
 
-        public List<FightPowerGiftInfo> FightPowerGiftInfoList
+        /// <summary>
+        /// Built from config, the fight power and the taken gifts at login and after each claim.
+        /// </summary>
+        public List<FightPowerGiftInfo> FightPowerGiftInfoList { get { return _fightPowerGiftInfoList; } }
+
+        private List<FightPowerGiftInfo> BuildFightPowerGiftInfoList()
         {
-            get
+            List<FightPowerGiftInfo> list = new List<FightPowerGiftInfo>();
+            foreach (ConfPlayerFightPowerGift conf in LogicDataHelper.ConfigDataLoader.GetPlayerFightPowerGiftList())
             {
-                List<FightPowerGiftInfo> list = new List<FightPowerGiftInfo>();
-                foreach (ConfPlayerFightPowerGift conf in LogicDataHelper.ConfigDataLoader.GetPlayerFightPowerGiftList())
-                {
-                    int state = _player.FightPowerGiftTaken.Contains(conf.Index) ? 2 : (fightPower >= conf.FightPower ? 1 : 0);
-                    list.Add(new FightPowerGiftInfo { ConfPlayerFightPowerGift = conf, ConfStaticBox = LogicDataHelper.ConfigDataLoader.GetStaticBox(conf.BoxId), State = state });
-                }
-                return list;
+                int state = _player.FightPowerGiftTaken.Contains(conf.Index) ? 2 : (fightPower >= conf.FightPower ? 1 : 0);
+                list.Add(new FightPowerGiftInfo { ConfPlayerFightPowerGift = conf, ConfStaticBox = LogicDataHelper.ConfigDataLoader.GetStaticBox(conf.BoxId), State = state });
             }
+            return list;
         }
 
         public bool HasNewTag_FightPowerGift()
@@ -368,26 +381,28 @@ namespace Quaterex.ProjectM.LogicData
             return IsOpenFightPowerGift && FightPowerGiftInfoList.Exists(info => info.State == 1);
         }
 
-        public TreasureHuntContext treasureHuntContext
+        /// <summary>
+        /// Built from the hunt and its reward's config row at login and on each detail ack.
+        /// </summary>
+        public TreasureHuntContext treasureHuntContext { get { return _treasureHuntContext; } }
+
+        private TreasureHuntContext BuildTreasureHuntContext()
         {
-            get
+            ProTreasureHunt hunt = _player.TreasureHunt;
+            TreasureHuntContext ctx = new TreasureHuntContext();
+            ctx.StartTime = new DateTime(hunt.StartTime);
+            ctx.EndTime = new DateTime(hunt.EndTime);
+            ctx.RewardItemType = (ItemType)hunt.RewardItemType;
+            ctx.RewardItemId = hunt.RewardItemId;
+            if (hunt.RewardItemType != 0)
             {
-                ProTreasureHunt hunt = _player.TreasureHunt;
-                TreasureHuntContext ctx = new TreasureHuntContext();
-                ctx.StartTime = new DateTime(hunt.StartTime);
-                ctx.EndTime = new DateTime(hunt.EndTime);
-                ctx.RewardItemType = (ItemType)hunt.RewardItemType;
-                ctx.RewardItemId = hunt.RewardItemId;
-                if (hunt.RewardItemType != 0)
-                {
-                    string quality;
-                    bool isAutoAdapt = false;
-                    GetDetailFromItemIdAndType(ctx.RewardItemType, ctx.RewardItemId, out ctx.RewardItemIconPath, out quality, ref isAutoAdapt);
-                    ctx.RewardItemName = GetItemName(ctx.RewardItemType, ctx.RewardItemId);
-                    ctx.RewardItemIsFragment = ctx.RewardItemType == ItemType.EquipFragment || ctx.RewardItemType == ItemType.KongfuFragment || ctx.RewardItemType == ItemType.CardFragment;
-                }
-                return ctx;
+                string quality;
+                bool isAutoAdapt = false;
+                GetDetailFromItemIdAndType(ctx.RewardItemType, ctx.RewardItemId, out ctx.RewardItemIconPath, out quality, ref isAutoAdapt);
+                ctx.RewardItemName = GetItemName(ctx.RewardItemType, ctx.RewardItemId);
+                ctx.RewardItemIsFragment = ctx.RewardItemType == ItemType.EquipFragment || ctx.RewardItemType == ItemType.KongfuFragment || ctx.RewardItemType == ItemType.CardFragment;
             }
+            return ctx;
         }
 
         public bool IsTreasureHuntActive()

@@ -920,8 +920,6 @@ public class GameActivityUIController : UIControllerBase
 
     /// <summary>
     /// Drops every external subscriber and per-tab state so the controller can be reused.
-    /// EventOnFirstRechargeGoToRechargeClick, EventOnFirstRechargeBonusItemClick and
-    /// EventOnGachaGetConfirmClick are not reset here.
     /// </summary>
     public override void ClearContext()
     {
@@ -933,6 +931,8 @@ public class GameActivityUIController : UIControllerBase
 
         // ------ Recharge ------
         EventOnButtonGoToRechargeClick = null;
+        EventOnFirstRechargeGoToRechargeClick = null;
+        EventOnFirstRechargeBonusItemClick = null;
         ClearContextForRecharge();
 
         // -------- MonthVIP --------
@@ -1791,6 +1791,7 @@ public class GameActivityUIController : UIControllerBase
         EventOnSuperRareGachaTenGetButtonClick = null;
 
         EventOnOneGetAgainButtonClick = null;
+        EventOnGachaGetConfirmClick = null;
 
         EventOnSuperCardSpriteClick = null;
     }

@@ -55,13 +55,6 @@ public class MallUICutSceneController : UIControllerBase
         UIEventListener.Get(TenConfirmButton.gameObject).onClick += go => { if (EventOnTenGetConfirmButtonClick != null) EventOnTenGetConfirmButtonClick(); };
     }
 
-    public override void ClearContext()
-    {
-        EventOnOneGetAgainButtonClick = null;
-        EventOnOneGetConfirmButtonClick = null;
-        EventOnTenGetConfirmButtonClick = null;
-    }
-
     public void InitGachaCutScene(GachaType type, ClientCardInfo cardInfo, SpriteInfo normalSprite, SpriteInfo cutInSprite)
     {
         TenGetRoot.SetActive(false);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using ServerStandIn;
@@ -178,6 +179,20 @@ namespace ProjectM.Tests
             Assert.StartsWith("6元 = 60元宝", game.Label("RechargeUITask/SimpleInfoUI/TextLabel"));
             game.Click("CloseButton");
             Assert.True(game.Shown("GoldLabel"));
+        }
+
+        [Fact]
+        public void AfterTheScreenIsStoppedAndStartedAgainAGiftClickRunsOnce()
+        {
+            Game game = OpenActivity(s => { s.Player.MallRechargeNumTotal = 0; s.Player.RechargeActivity.TotalRechargeNum = 0; });
+            game.Click("FirstRechargeTabItem");
+            game.Click("RechargeButton");
+            game.Click("CloseButton");
+            game.Click("ActivityButton");
+            game.Click("FirstRechargeTabItem");
+            game.TakeOutput();
+            game.Click("FirstRechargeRoot/Item3");
+            Assert.Single(Regex.Matches(game.TakeOutput(), "CommonButton"));
         }
     }
 }

@@ -74,6 +74,26 @@ namespace ProjectM.Tests
         }
 
         [Fact]
+        public void AfterTheScreenIsStoppedAndStartedAgainTheDrawResultStillConfirms()
+        {
+            Game game = OpenGacha();
+            game.Click("GachaButton");
+            game.Click("1GachaButton");
+            game.Wait(1);
+            game.Click("OneGachaGet/ConfirmButton");
+            game.Click("TreasureHuntTabItem");
+            game.Click("BeginButton");
+            game.Click("CloseButton");
+            game.Click("TimeLimitedGachaTabItem");
+            game.Click("GachaButton");
+            game.Click("1GachaButton");
+            game.Wait(1);
+            game.Click("OneGachaGet/ConfirmButton");
+            Assert.True(game.Shown("MainSceneButton"));
+            Assert.Equal("40", game.Label("ScoreValueLabel"));
+        }
+
+        [Fact]
         public void TenDrawShowsTenCardsEachFromItsOwnAtlas()
         {
             Game game = OpenGacha(s => s.Player.Gold = 5000);

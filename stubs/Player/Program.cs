@@ -150,7 +150,9 @@ namespace TextPlayer
                 _out.WriteLine(nameOrPath + " does not take clicks");
                 return;
             }
-            found[0].GetComponent<UIEventListener>().onClick(found[0]);
+            // Through the engine, which logs an exception in game code and goes on.
+            UIEventListener.VoidDelegate onClick = found[0].GetComponent<UIEventListener>().onClick;
+            Engine.Invoke(onClick, onClick.GetType().GetMethod("Invoke"), new object[] { found[0] });
         }
 
         private static bool IsClickable(GameObject go)

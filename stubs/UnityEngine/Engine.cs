@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        private static int frameCount;
 
         public static IList<GameObject> SceneRoots { get { return roots.AsReadOnly(); } }
 
@@ -27,15 +28,16 @@ namespace UnityEngine
         {
             roots.Clear();
             destroyQueue.Clear();
+            frameCount = 0;
             Time.time = 0f;
             Time.deltaTime = 0f;
         }
 
-        /// <summary>One frame: time moves on, new behaviours start, every live behaviour updates, due objects go.</summary>
+        /// <summary>One frame: time moves on (from the frame count, so that it does not drift), new behaviours start, every live behaviour updates, due objects go.</summary>
         public static void Frame()
         {
             Time.deltaTime = FrameTime;
-            Time.time += FrameTime;
+            Time.time = ++frameCount * FrameTime;
             List<MonoBehaviour> live = new List<MonoBehaviour>();
             foreach (GameObject root in roots.ToArray())
                 CollectLive(root, live);
@@ -178,7 +180,7 @@ namespace UnityEngine
         }
 
         /// <summary>An exception in game code is logged and the frame goes on, as in Unity.</summary>
-        internal static void Invoke(object target, MethodInfo m, object[] args)
+        public static void Invoke(object target, MethodInfo m, object[] args)
         {
             try
             {

@@ -1,5 +1,6 @@
 using System;
 using Quaterex.ProjectM.Core;
+using Quaterex.ProjectM.Protocol;
 using ServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -128,6 +129,20 @@ namespace ProjectM.Tests
         }
 
         [Fact]
+        public void ADrawOnceTheNextFreeTimeIsReachedIsFreeAndTheNextComesADayLater()
+        {
+            Game game = OpenGacha(s => { s.Player.TimeLimitedGacha.CountLeft = 0; s.Player.TimeLimitedGacha.NextFreeCountAddTime = s.ServerTime.AddMinutes(1).Ticks; });
+            game.Wait(70);
+            Assert.True(game.Shown("GachaRoot/FreeLabel"));
+            game.Click("GachaButton");
+            game.Click("1GachaButton");
+            Assert.Equal(3000, game.Server.Player.Gold);
+            game.Wait(1);
+            game.Click("OneGachaGet/ConfirmButton");
+            Assert.Equal("23:59", game.Label("FreeGachaCountDownLabel"));
+        }
+
+        [Fact]
         public void AfterTheEndADrawOnlyTips()
         {
             Game game = OpenGacha(s => s.Player.TimeLimitedGacha.EndTime = new DateTime(2026, 12, 13, 12, 0, 0).Ticks);
@@ -164,6 +179,18 @@ namespace ProjectM.Tests
             Assert.True(game.Shown("CardInfoUI"));
             game.Click("CardInfoUI/BackButton");
             Assert.Equal("限时招募活动", game.Label("GameActivityTitleLabel"));
+        }
+
+        [Fact]
+        public void ACardFromAScoreBoxJoinsThePlayersCardsOnBothSides()
+        {
+            Game game = OpenGacha(s => s.Player.TimeLimitedGacha.PlayerScore = 300);
+            game.Click("ItemBox3");
+            game.Click("TimeLimitedGachaScoreRewardUITask/SimpleInfoUI/ConfirmButton");
+            ProCardInfo card = game.Server.Player.Cards.Find(c => c.CardId == 4003);
+            Assert.Equal(1000UL, card.InstanceId);
+            Assert.Equal(1001UL, game.Server.NextCardInstanceId);
+            Assert.NotNull(GameClient.instance.playerContext.GetClientCardInfoById(card.InstanceId));
         }
 
         [Fact]

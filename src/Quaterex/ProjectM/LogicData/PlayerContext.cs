@@ -147,7 +147,7 @@ namespace Quaterex.ProjectM.LogicData
             if (ack.Result == 0)
             {
                 _player.MonthVIPBonusTakenToday = true;
-                AddDropItems(_player, ack.Bonus);
+                AddDropItems(_player, ack.Bonus, ack.NewCards);
             }
             if (EventOnMonthVIPDailyBonusAck != null) EventOnMonthVIPDailyBonusAck(ack);
         }
@@ -160,7 +160,7 @@ namespace Quaterex.ProjectM.LogicData
                 {
                     if (box.AchieveNum == ack.AchieveNum) box.IsOpened = true;
                 }
-                AddDropItems(_player, ack.BoxContent);
+                AddDropItems(_player, ack.BoxContent, ack.NewCards);
             }
             if (EventOnRechargeBonusOpenAck != null) EventOnRechargeBonusOpenAck(ack);
         }
@@ -181,7 +181,7 @@ namespace Quaterex.ProjectM.LogicData
             if (ack.Result == 0)
             {
                 _player.FightPowerGiftTaken.Add(ack.Index);
-                AddDropItems(_player, ack.ItemGet);
+                AddDropItems(_player, ack.ItemGet, ack.NewCards);
                 _fightPowerGiftInfoList = BuildFightPowerGiftInfoList();
             }
             if (EventOnFightPowerGiftAck != null) EventOnFightPowerGiftAck(ack);
@@ -194,6 +194,7 @@ namespace Quaterex.ProjectM.LogicData
                 _player.Cards.AddRange(ack.NewCards);
                 _player.Gold = ack.Gold;
                 _player.TimeLimitedGacha.CountLeft = ack.CountLeft;
+                _player.TimeLimitedGacha.NextFreeCountAddTime = ack.NextFreeCountAddTime;
                 _player.TimeLimitedGacha.PlayerScore = ack.PlayerScore;
                 _player.TimeLimitedGacha.SRBurstCount = ack.SRBurstCount;
             }
@@ -205,7 +206,7 @@ namespace Quaterex.ProjectM.LogicData
             if (ack.Result == 0)
             {
                 _player.TimeLimitedGacha.ScoreRewardList[ack.BoxIndex].IsTaken = true;
-                AddDropItems(_player, ack.ItemGet);
+                AddDropItems(_player, ack.ItemGet, ack.NewCards);
             }
             if (EventOnTimeLimitedGachaScoreRewardAck != null) EventOnTimeLimitedGachaScoreRewardAck(ack);
         }
@@ -220,10 +221,12 @@ namespace Quaterex.ProjectM.LogicData
         #endregion
 
         /// <summary>
-        /// Puts received items into the player's state: gold, money, items and kongfu fragments.
+        /// Puts received items into the player's state: gold, money, items and kongfu fragments, and the
+        /// received cards as the server made them.
         /// </summary>
-        public static void AddDropItems(ProPlayerInfo player, List<ProDropItemInfo> items)
+        public static void AddDropItems(ProPlayerInfo player, List<ProDropItemInfo> items, List<ProCardInfo> newCards)
         {
+            player.Cards.AddRange(newCards);
             foreach (ProDropItemInfo item in items)
             {
                 switch ((ItemType)item.Type)

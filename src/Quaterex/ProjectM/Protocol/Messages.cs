@@ -153,6 +153,7 @@ namespace Quaterex.ProjectM.Protocol
     {
         public int Result;
         public List<ProDropItemInfo> Bonus = new List<ProDropItemInfo>();
+        public List<ProCardInfo> NewCards = new List<ProCardInfo>();
     }
 
     public class RechargeBonusOpenReq
@@ -165,6 +166,7 @@ namespace Quaterex.ProjectM.Protocol
         public int Result;
         public int AchieveNum;
         public List<ProDropItemInfo> BoxContent = new List<ProDropItemInfo>();
+        public List<ProCardInfo> NewCards = new List<ProCardInfo>();
     }
 
     public class PlayerLevelProfitGetReq
@@ -189,6 +191,7 @@ namespace Quaterex.ProjectM.Protocol
         public int Result;
         public int Index;
         public List<ProDropItemInfo> ItemGet = new List<ProDropItemInfo>();
+        public List<ProCardInfo> NewCards = new List<ProCardInfo>();
     }
 
     public class TimeLimitedSRGachaReq
@@ -203,6 +206,7 @@ namespace Quaterex.ProjectM.Protocol
         public List<ProCardInfo> NewCards = new List<ProCardInfo>();
         public int Gold;
         public int CountLeft;
+        public long NextFreeCountAddTime;
         public int PlayerScore;
         public int SRBurstCount;
     }
@@ -217,6 +221,7 @@ namespace Quaterex.ProjectM.Protocol
         public int Result;
         public int BoxIndex;
         public List<ProDropItemInfo> ItemGet = new List<ProDropItemInfo>();
+        public List<ProCardInfo> NewCards = new List<ProCardInfo>();
     }
 
     public class TreasureHuntDetailInfoReq

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeOutCubic }
+    public enum EaseType { easeOutCubic }
 
     private enum Kind { Scale, Move, MoveAdd, Rotate }
 

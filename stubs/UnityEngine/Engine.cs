@@ -236,7 +236,7 @@ namespace UnityEngine
             return copy;
         }
 
-        /// <summary>Public and [SerializeField] fields are copied, references into the copied hierarchy point at the copies.</summary>
+        /// <summary>Public fields are copied, references into the copied hierarchy point at the copies.</summary>
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
@@ -247,7 +247,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                if (!f.IsPublic) continue;
                 if (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsInitOnly) continue;
                 f.SetValue(to, Remap(f.GetValue(from), map));
             }
@@ -282,7 +282,6 @@ namespace UnityEngine
     {
         public static float deltaTime;
         public static float time;
-        public static float realtimeSinceStartup { get { return time; } }
     }
 
     public static class Debug
@@ -290,11 +289,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Engine.output.WriteLine("[log] " + message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Engine.output.WriteLine("[warning] " + message);
         }
 
         public static void LogError(object message)

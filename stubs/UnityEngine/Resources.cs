@@ -140,13 +140,6 @@ namespace UnityEngine
     /// <summary>Playing a clip writes one line.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-
-        public void Play()
-        {
-            PlayOneShot(clip);
-        }
-
         public void PlayOneShot(AudioClip audioClip)
         {
             if (audioClip != null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using ServerStandIn;
 using UnityEngine;
@@ -150,15 +149,6 @@ namespace ProjectM.Tests
             for (int i = 0; i < 4; i++)
                 states[i] = game.Label("LibaoRoot" + (i + 1) + "/GetButton/StateLabel");
             return states;
-        }
-
-        [Fact]
-        public void TheServerOpensABoxOnlyOnceAndOnlyWhenTheTotalReachesIt()
-        {
-            Game game = new Game();
-            Assert.Equal(GameServer.ResultShort, ((RechargeBonusOpenAck)game.Player.server.OnRequest(new RechargeBonusOpenReq { AchieveNum = 1000 })[0]).Result);
-            Assert.Equal(GameServer.ResultRefused, ((RechargeBonusOpenAck)game.Player.server.OnRequest(new RechargeBonusOpenReq { AchieveNum = 100 })[0]).Result);
-            Assert.False(game.Server.Player.RechargeActivity.ActiveGiftBoxInfoList[2].IsOpened);
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Controller;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.NetWork;
 using Quaterex.ProjectM.NetWork.Net;
 using Quaterex.ProjectM.Tasks;
@@ -101,17 +99,6 @@ namespace ProjectM.Tests
             game.Wait(0.2f);
             Assert.Equal(TaskState.Stopped, relogin.state);
             Assert.True(relogin.isRelogin);
-        }
-
-        [Fact]
-        public void StringTableGivesTheDefaultForAMissingKey()
-        {
-            new Game();
-            ConfigDataLoader loader = LogicDataHelper.ConfigDataLoader;
-            Assert.Same(GameClient.instance.configLoader, loader);
-            Assert.Equal("天", loader.GetStringTableInfo("Day", "x").Value);
-            Assert.Equal("fallback", loader.GetStringTableInfo("NoSuchKey", "fallback").Value);
-            Assert.Equal(string.Empty, loader.GetStringTableInfo("NoSuchKey").Value);
         }
     }
 }

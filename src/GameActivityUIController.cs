@@ -834,9 +834,11 @@ public class GameActivityUIController : UIControllerBase
                     if (ctx.CurrentServerTime >= availableTime)
                     {
                         // Adds a free draw on the client as soon as the next free time is reached,
-                        // without waiting for the server. The button is then redrawn to show the
-                        // free state.
+                        // without waiting for the server. The next free time is then unknown until the
+                        // server's reply gives it, so no further draw is added. The button is then
+                        // redrawn to show the free state.
                         ctx.TimeLimitedGachaCountLeft++;
+                        ctx.TimeLimitedGachaNextFreeCountAddTime = DateTime.MaxValue.Ticks;
                         UpdateSRGachaButtonState();                        
                     }
                     else
@@ -1021,9 +1023,13 @@ public class GameActivityUIController : UIControllerBase
 
     private void ClearContextForBiaoJuProfit()
     {
-        // Only the normal template is cleared here. The clones in the list are not destroyed, only
-        // forgotten.
+        // Only the normal template is cleared here. The clones in the list are destroyed, as in the
+        // rebuild, so a reused view does not keep them beside the new layout.
         BiaoJuProfitItem.ClearContext();
+        foreach (GameActivityBiaoJuProfitItemController item in BiaoJuProfitItemList)
+        {
+            Destroy(item.gameObject);
+        }
         BiaoJuProfitItemList.Clear();
         EventOnBiaoJuProfitGetItemAction = null;
     }
@@ -1724,7 +1730,8 @@ public class GameActivityUIController : UIControllerBase
     /// </summary>
     public void OnCardListSpringFinished()
     {
-        if (cardSpriteList.Count == 0)
+        // With fewer than two cards no copies are added, so there is nothing to loop.
+        if (cardSpriteList.Count < 2)
             return;
 
         UICenterOnChild cc = TLGCardListGrid.gameObject.GetComponent<UICenterOnChild>();

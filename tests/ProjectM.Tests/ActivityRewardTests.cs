@@ -36,6 +36,11 @@ namespace ProjectM.Tests
             Assert.Equal("BiaoJuProfitSpecialItem(Clone):10级利润", titles[2]);
             Assert.Equal("BiaoJuProfitSpecialItem(Clone):20级利润", titles[7]);
             Assert.Equal("BiaoJuProfitItem(Clone):24级利润", titles[9]);
+            game.Click("TreasureHuntTabItem");
+            game.Click("BeginButton");
+            game.Click("CloseButton");
+            game.Click("BiaoJuProfitTabItem");
+            Assert.Equal(10, ProfitTitles(game).Count);
         }
 
         [Fact]

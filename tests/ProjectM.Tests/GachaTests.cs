@@ -134,12 +134,14 @@ namespace ProjectM.Tests
             Game game = OpenGacha(s => { s.Player.TimeLimitedGacha.CountLeft = 0; s.Player.TimeLimitedGacha.NextFreeCountAddTime = s.ServerTime.AddMinutes(1).Ticks; });
             game.Wait(70);
             Assert.True(game.Shown("GachaRoot/FreeLabel"));
+            game.Wait(60);
+            Assert.Equal(1, GameClient.instance.playerContext.TimeLimitedGachaCountLeft);
             game.Click("GachaButton");
             game.Click("1GachaButton");
             Assert.Equal(3000, game.Server.Player.Gold);
             game.Wait(1);
             game.Click("OneGachaGet/ConfirmButton");
-            Assert.Equal("23:59", game.Label("FreeGachaCountDownLabel"));
+            Assert.Equal("23:58", game.Label("FreeGachaCountDownLabel"));
         }
 
         [Fact]
@@ -162,6 +164,10 @@ namespace ProjectM.Tests
             Assert.Equal(Center(panel).x, game.Find("card4").transform.position.x, 3);
             center.CenterOn(game.Find("card5").transform);
             Assert.Equal(Center(panel).x, game.Find("card1").transform.position.x, 3);
+            game = OpenGacha(s => s.Player.TimeLimitedGacha.CardList = new System.Collections.Generic.List<int> { 4001 });
+            center = game.Find("TLGCardListGrid").GetComponent<UICenterOnChild>();
+            center.CenterOn(game.Find("card0").transform);
+            Assert.Same(game.Find("card0"), center.centeredObject);
         }
 
         private static Vector3 Center(UIPanel panel)

@@ -317,7 +317,7 @@ namespace Quaterex.ProjectM.LogicData
         public bool IsTimeLimitedGachaOpen { get { return _player.TimeLimitedGacha.IsOpen; } }
         public long TimeLimitedGachaStartTime { get { return _player.TimeLimitedGacha.StartTime; } }
         public long TimeLimitedGachaEndTime { get { return _player.TimeLimitedGacha.EndTime; } }
-        public long TimeLimitedGachaNextFreeCountAddTime { get { return _player.TimeLimitedGacha.NextFreeCountAddTime; } }
+        public long TimeLimitedGachaNextFreeCountAddTime { get { return _player.TimeLimitedGacha.NextFreeCountAddTime; } set { _player.TimeLimitedGacha.NextFreeCountAddTime = value; } }
         public int TimeLimitedGachaCountLeft { get { return _player.TimeLimitedGacha.CountLeft; } set { _player.TimeLimitedGacha.CountLeft = value; } }
         public List<int> TimeLimitedGachaCardList { get { return _player.TimeLimitedGacha.CardList; } }
         public List<ProScoreRank> TimeLimitedGachaRankList { get { return _player.TimeLimitedGacha.RankList; } }

@@ -28,6 +28,10 @@ namespace ProjectM.Tests
             Assert.Equal("7小时29分钟", game.Label("JuXianZhuangSpecialItem/TimeLabel"));
             Assert.True(game.Shown("SFExpressItem/SelectedSprite"));
             Assert.Equal("镖局5级开启顺丰镖局", game.Label("DescribeLabel"));
+            game = OpenEvents(s => s.Player.Level = 4);
+            game.Click("EnterButton");
+            Assert.DoesNotContain("[error]", game.TakeOutput());
+            Assert.True(game.Shown("DescribeLabel"));
         }
 
         [Fact]

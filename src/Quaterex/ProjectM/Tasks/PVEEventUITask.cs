@@ -380,9 +380,10 @@ namespace Quaterex.ProjectM.Tasks
 
         private void EnterSelectedEvent()
         {
-            // This relies on an item being selected. Both callers reach it only after a selection
-            // is made.
+            // With nothing selected, as when every item is locked, Enter does nothing.
             var pveEventType = _baseController.currentSelectedItem;
+            if (pveEventType == null)
+                return;
 
             switch (pveEventType.PVEEventType)
             {

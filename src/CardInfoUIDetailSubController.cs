@@ -97,7 +97,7 @@ public class CardInfoUIDetailSubController : UIControllerBase
     {
         // Float division keeps the fraction: curr 30 of max 120 gives 0.25. A max of 0 makes the
         // value NaN or infinity instead of throwing, so callers must pass a positive max.
-        expProgressBar.value = (float)curr / (float)max;
+        expProgressBar.value = (float)curr / max;
     }
 
     /// <summary>

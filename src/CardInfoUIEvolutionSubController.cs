@@ -288,7 +288,7 @@ public class CardInfoUIEvolutionSubController : UIControllerBase
     private void TweenAnimationScale(GameObject go)
     {
         float time = 0.4f;
-        GameObject temp = Instantiate(go) as GameObject;
+        GameObject temp = Instantiate(go);
         temp.transform.parent = EvolutionEffectRoot.transform;
         temp.transform.localScale = Vector3.one;
         temp.transform.position = go.transform.position;

@@ -985,12 +985,12 @@ public class GameActivityUIController : UIControllerBase
             // Levels that are multiples of ten, e.g. 10, 20 or 30, use the special template.
             if (info.ProfitConfig.NeedLevel % 10 == 0)
             {
-                item = Instantiate(BiaoJuProfitSpecialItem.gameObject) as GameObject;
+                item = Instantiate(BiaoJuProfitSpecialItem.gameObject);
                 
             }
             else
             {
-                item = Instantiate(BiaoJuProfitItem.gameObject) as GameObject;
+                item = Instantiate(BiaoJuProfitItem.gameObject);
                 
             }
             item.transform.parent = BiaoJuProfitItem.transform.parent;
@@ -1375,7 +1375,7 @@ public class GameActivityUIController : UIControllerBase
         {
             ConfCardInfo cardInfo = LogicDataHelper.ConfigDataLoader.GetCardInfo(cardId);
             ConfCardPictureInfo cardPicInfo = LogicDataHelper.ConfigDataLoader.GetCardPictureInfo(cardInfo.CardPictureId);
-            GameObject cardItem = Instantiate(TLGCardSpriteSource.gameObject) as GameObject;
+            GameObject cardItem = Instantiate(TLGCardSpriteSource.gameObject);
             UISprite card = cardItem.GetComponent<UISprite>();
 
             // spriteDict must contain every card's NormalPicRes. A missing key throws here.
@@ -1394,11 +1394,11 @@ public class GameActivityUIController : UIControllerBase
         // become A,B,C,A',B'.
         if (ctx.TimeLimitedGachaCardList.Count >= 2)
         {
-            GameObject cardItem0 = Instantiate(cardSpriteList[0].gameObject) as GameObject;
+            GameObject cardItem0 = Instantiate(cardSpriteList[0].gameObject);
             UISprite card0 = cardItem0.GetComponent<UISprite>();
             cardSpriteList.Add(card0);
             cardInfoList.Add(cardInfoList[0]);
-            GameObject cardItem1 = Instantiate(cardSpriteList[1].gameObject) as GameObject;
+            GameObject cardItem1 = Instantiate(cardSpriteList[1].gameObject);
             UISprite card1 = cardItem1.GetComponent<UISprite>();
             cardSpriteList.Add(card1);
             cardInfoList.Add(cardInfoList[1]);
@@ -1436,7 +1436,7 @@ public class GameActivityUIController : UIControllerBase
 
         foreach (ProScoreRank info in ctx.TimeLimitedGachaRankList)
         {
-            GameObject rankItem = Instantiate(TLGRankItemSource.gameObject) as GameObject;
+            GameObject rankItem = Instantiate(TLGRankItemSource.gameObject);
             GameActivityScoreRankItemController rankController = rankItem.GetComponent<GameActivityScoreRankItemController>();
             rankController.InitRankItem(info.Rank, info.Name, info.Score);
             rankController.transform.parent = TLGRankListGrid.transform;
@@ -1448,7 +1448,7 @@ public class GameActivityUIController : UIControllerBase
         // Three entries give three filler rows, and six or more give none.
         for (int i = ctx.TimeLimitedGachaRankList.Count; i < 6; i++)
         {
-            GameObject rankItem = Instantiate(TLGRankItemSource.gameObject) as GameObject;
+            GameObject rankItem = Instantiate(TLGRankItemSource.gameObject);
             GameActivityScoreRankItemController rankController = rankItem.GetComponent<GameActivityScoreRankItemController>();
             rankController.gameObject.GetComponent<UIWidget>().alpha = 0f;
             rankController.transform.parent = TLGRankListGrid.transform;
@@ -1503,7 +1503,7 @@ public class GameActivityUIController : UIControllerBase
 
         // Progress is measured against the third reward's score. For example, a score of 150
         // against 300 gives 0.5, and scores beyond 300 give more than 1.
-        TLGScoreProgressBar.value = (ctx.TimeLimitedPlayerScore * 1f) / (float)(ctx.TimeLimitedGachaScoreRewardList[2].Score);
+        TLGScoreProgressBar.value = (ctx.TimeLimitedPlayerScore * 1f) / ctx.TimeLimitedGachaScoreRewardList[2].Score;
 
         ShowSuperRareGachaDlg(false);
         NGUITools.SetActive(TLGGachaCutSceneRoot, false);
@@ -1813,7 +1813,7 @@ public class GameActivityUIController : UIControllerBase
         {
             if(mCutSceneCtrl == null)
             {
-                mCutSceneCtrl = (Instantiate(GachaCutSceneUIPrefab) as GameObject).GetComponent<MallUICutSceneController>();
+                mCutSceneCtrl = Instantiate(GachaCutSceneUIPrefab).GetComponent<MallUICutSceneController>();
                 mCutSceneCtrl.transform.parent = TLGGachaCutSceneRoot.transform;
                 mCutSceneCtrl.gameObject.transform.localScale = Vector3.one;
                 mCutSceneCtrl.gameObject.transform.localPosition = Vector3.zero;

@@ -583,8 +583,7 @@ namespace Quaterex.ProjectM.Tasks
             Stop();
             UITaskManager.Instance.StartUITask<RechargeUITask>(typeof(RechargeUITask).Name, (RechargeUITask uiTask) =>
             {
-                RechargeUITask rechargeUITask = uiTask as RechargeUITask;
-                rechargeUITask.SetupForStart("Recharge");
+                uiTask.SetupForStart("Recharge");
             });
         }
 

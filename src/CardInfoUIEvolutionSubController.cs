@@ -300,7 +300,6 @@ public class CardInfoUIEvolutionSubController : UIControllerBase
 
     private void TweenAnimation(GameObject go)
     {
-        float animationTime = this.animationTime;
         iTween.MoveTo(go, EvolutionEffectTarget.transform.position, animationTime);
         iTween.RotateAdd(go, new Vector3(0, 0, 720), animationTime);
         iTween.ScaleTo(go, Vector3.zero, animationTime);

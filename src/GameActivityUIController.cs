@@ -1706,13 +1706,13 @@ public class GameActivityUIController : UIControllerBase
     /// </summary>
     public void ShowOneGet(ClientCardInfo cardInfo, SpriteInfo normalSpriteInfo, SpriteInfo cardSpriteInfo)
     {
-        SwitchMode(global::GameActivityUIController.ActivityType.ShowTimeLimitedGachaGet);
+        SwitchMode(ActivityType.ShowTimeLimitedGachaGet);
         CutSceneCtrl.InitGachaCutScene(MallUICutSceneController.GachaType.BounsBoothGet, cardInfo, normalSpriteInfo, cardSpriteInfo);
     }
 
     public void ShowOneGetQuick(ClientCardInfo cardInfo, SpriteInfo normalSpriteInfo, SpriteInfo cardSpriteInfo)
     {
-        SwitchMode(global::GameActivityUIController.ActivityType.ShowTimeLimitedGachaGet);
+        SwitchMode(ActivityType.ShowTimeLimitedGachaGet);
         CutSceneCtrl.InitGachaCutScene(MallUICutSceneController.GachaType.BounsBoothGet, cardInfo, normalSpriteInfo, cardSpriteInfo);
         // Sets the scene up as in ShowOneGet, then jumps straight to the result.
         CutSceneCtrl.ShowOneGachaGetQuick(cardInfo, normalSpriteInfo);
@@ -1720,7 +1720,7 @@ public class GameActivityUIController : UIControllerBase
 
     public void ShowTenGet(List<ClientCardInfo> CardInfoList, Dictionary<string, SpriteInfo> spriteInfoDic)
     {
-        SwitchMode(global::GameActivityUIController.ActivityType.ShowTimeLimitedGachaGet);
+        SwitchMode(ActivityType.ShowTimeLimitedGachaGet);
         CutSceneCtrl.InitGachaCutScene(CardInfoList, spriteInfoDic);
     }
 

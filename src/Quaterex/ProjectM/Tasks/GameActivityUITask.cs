@@ -1101,7 +1101,7 @@ namespace Quaterex.ProjectM.Tasks
 			//	切换抽卡模式
 			_gameActivityUiCtrl.CutSceneCtrl.OneGachaGetCtrl.SwitchMode(CheckOneGetMode());
 			//	设置抽卡需要金钱
-			_gameActivityUiCtrl.CutSceneCtrl.OneGachaGetCtrl.SetNeedGold(Quaterex.ProjectM.Core.GameClient.instance.configLoader.GetGachaInfo(3).NeedGold);
+			_gameActivityUiCtrl.CutSceneCtrl.OneGachaGetCtrl.SetNeedGold(GameClient.instance.configLoader.GetGachaInfo(3).NeedGold);
 
 		}
 		private void OnGetTenFinished(Task task)

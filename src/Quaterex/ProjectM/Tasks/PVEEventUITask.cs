@@ -154,7 +154,6 @@ namespace Quaterex.ProjectM.Tasks
             }
             else
             {
-                var jXZNeedMenuLevel = LogicDataHelper.ConfigDataLoader.GetMainSceneUIFunctionLevelRequirement(UIFunctionType.JuxianzhuangTask);
                 bool jxzLocked = true;
                 _baseController.AddJuXianZhuangItem(jxzLocked);
             }

@@ -469,7 +469,7 @@ namespace Quaterex.ProjectM.Tasks
 					ProDropItemInfo itemInfo = new ProDropItemInfo();
 					// The shown reward is one drop entry built locally from the config's
 					// GoldMoneyNum. It is not read from the server reply.
-					itemInfo.Type = 2;
+					itemInfo.Type = (int)ItemType.GoldMoney;
 					itemInfo.Num = sender.ProfitData.GoldMoneyNum;
 					UITaskManager.Instance.StartUITask<GetItemUITask>(typeof(GetItemUITask).Name, (GetItemUITask getItemTask) =>{
 						getItemTask.SetupForStart(new List<ProDropItemInfo>{itemInfo}, null);

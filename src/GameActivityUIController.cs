@@ -1551,11 +1551,11 @@ public class GameActivityUIController : UIControllerBase
         if (ctx.TimeLimitedGachaCountLeft == 0)
         {            
             TLGSRGachaPriceLabel.text = LogicDataHelper.ConfigDataLoader.GetGachaInfo(3).NeedGold.ToString();
-            DateTime nexFreeTime = new DateTime(ctx.TimeLimitedGachaNextFreeCountAddTime);
+            DateTime nextFreeTime = new DateTime(ctx.TimeLimitedGachaNextFreeCountAddTime);
             // DateTime.MaxValue as the next free time means no free draw is coming, so the
             // countdown is hidden.
-            NGUITools.SetActive(TLGSRGachaCountDownRoot.gameObject, nexFreeTime != DateTime.MaxValue);
-            TimeSpan deltaTime = nexFreeTime.Subtract(ctx.CurrentServerTime);
+            NGUITools.SetActive(TLGSRGachaCountDownRoot.gameObject, nextFreeTime != DateTime.MaxValue);
+            TimeSpan deltaTime = nextFreeTime.Subtract(ctx.CurrentServerTime);
             TLGSRGachaCountDownTimeLabel.text = string.Format("{0:D2}:{1:D2}", (int)deltaTime.TotalHours, deltaTime.Minutes);
         }
         else

@@ -985,13 +985,13 @@ namespace Quaterex.ProjectM.Tasks
 						//十连抽
 						foreach (var id in returnTask.Msg.CardInsIdList)
 						{
-							ClientCardInfo itemInfo = ctx.GetClientCardInfoById(ulong.Parse(id));
+							ClientCardInfo cardInfo = ctx.GetClientCardInfoById(ulong.Parse(id));
 							//	缓存十连抽获得卡牌数据
-							tenGetCardInfoList.Add(itemInfo);
+							tenGetCardInfoList.Add(cardInfo);
 
 
-							SpriteInfo normalSprite = new SpriteInfo(itemInfo.confCardPictureInfo.NormalPicRes);
-							SpriteInfo cutInSprite = new SpriteInfo(itemInfo.confCardPictureInfo.BattleCutInRes);
+							SpriteInfo normalSprite = new SpriteInfo(cardInfo.confCardPictureInfo.NormalPicRes);
+							SpriteInfo cutInSprite = new SpriteInfo(cardInfo.confCardPictureInfo.BattleCutInRes);
 							// Entries are keyed by atlas path, so cards that share an atlas load
 							// it once. For example, ten cards spread over three atlases give three
 							// loads.
@@ -1143,9 +1143,9 @@ namespace Quaterex.ProjectM.Tasks
         {
             // This is the same gacha config entry that OnGetOneFinished reads for the displayed
             // single-draw price, so the check and the label agree.
-            ConfGachaInfo _gachaConfig = GameClient.instance.configLoader.GetGachaInfo(3);
+            ConfGachaInfo gachaConfig = GameClient.instance.configLoader.GetGachaInfo(3);
             //	是否扣除单抽金钱
-            int needGoldNumber = isContinuousGacha == true ? LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.SRGachaTenDrawGoldCost).Value : _gachaConfig.NeedGold;
+            int needGoldNumber = isContinuousGacha == true ? LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.SRGachaTenDrawGoldCost).Value : gachaConfig.NeedGold;
 
             // A ten-draw always costs gold, priced by the SRGachaTenDrawGoldCost constant. A
             // single draw is free while TimeLimitedGachaCountLeft is above zero, and costs the
@@ -1295,10 +1295,10 @@ namespace Quaterex.ProjectM.Tasks
                     break;
                 case ItemType.Card:
                 case ItemType.CardFragment:
-                    ConfCardInfo itemInfo1 = LogicDataHelper.ConfigDataLoader.GetCardInfo(itemId);
+                    ConfCardInfo cardInfo = LogicDataHelper.ConfigDataLoader.GetCardInfo(itemId);
                     UITaskManager.Instance.StartUITask<CardInfoUITask>(typeof(CardInfoUITask).Name, (CardInfoUITask task) =>
                     {
-                        task.SetupOnStart(itemInfo1, string.Empty, () =>
+                        task.SetupOnStart(cardInfo, string.Empty, () =>
                         {
                             UITaskManager.Instance.StartUITask<GameActivityUITask>(typeof(GameActivityUITask).Name);
                         }, () =>

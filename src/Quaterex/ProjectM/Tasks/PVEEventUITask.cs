@@ -158,9 +158,9 @@ namespace Quaterex.ProjectM.Tasks
                 _baseController.AddJuXianZhuangItem(jxzLocked);
             }
 
-            var jieBiaoNeeMenuLevel =
+            var jieBiaoNeedMenuLevel =
                 LogicDataHelper.ConfigDataLoader.GetMainSceneUIFunctionLevelRequirement(UIFunctionType.KongfuRob);
-            bool jieBiaoLocked = GameClient.instance.playerContext.bjLevel < jieBiaoNeeMenuLevel.NeedLevel;
+            bool jieBiaoLocked = GameClient.instance.playerContext.bjLevel < jieBiaoNeedMenuLevel.NeedLevel;
             _baseController.AddJieBiaoItem(jieBiaoLocked);
 
             var adventureNeedMenuLevel = LogicDataHelper.ConfigDataLoader.GetMainSceneUIFunctionLevelRequirement(UIFunctionType.Adventure);
@@ -380,11 +380,11 @@ namespace Quaterex.ProjectM.Tasks
         private void EnterSelectedEvent()
         {
             // With nothing selected, as when every item is locked, Enter does nothing.
-            var pveEventType = _baseController.currentSelectedItem;
-            if (pveEventType == null)
+            var selectedItem = _baseController.currentSelectedItem;
+            if (selectedItem == null)
                 return;
 
-            switch (pveEventType.PVEEventType)
+            switch (selectedItem.PVEEventType)
             {
                 case UIFunctionType.ActiveInstance:
                     // Input is blocked for the whole request and released in onStop whether it
